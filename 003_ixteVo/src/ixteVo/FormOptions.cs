@@ -20,7 +20,7 @@ namespace ixteVo
 		private System.Windows.Forms.Button bApply;
 		private System.Windows.Forms.ComboBox comPorts;
 		private System.Windows.Forms.Button bOK;
-        public viUsbCwSource usb = new viUsbCwSource(CWSPN.CW_SOURCE_USBTMC_BASED);
+        public viUsbCwSource usb = new viUsbCwSource(CWSPN.USG303);
 
 		public FormOptions()
 		{
@@ -192,7 +192,7 @@ namespace ixteVo
 			
 			usb.Write("EXREF ",value, out errcall);
 			
-			if(errcall == true )
+			if(errcall == false )
 			{
 				MessageBox.Show("Fail To Select Reference" , "USG402B"  , MessageBoxButtons.OK , MessageBoxIcon.Warning ); 
 			}

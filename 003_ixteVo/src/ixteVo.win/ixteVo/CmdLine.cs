@@ -5,7 +5,7 @@ namespace ixteVo
 {
     public class CmdLine
     {
-        viUsbCwSource usb = new viUsbCwSource(CWSPN.PN_315PC2);
+        viUsbCwSource usb = new viUsbCwSource(CWSPN.USG303);
 
         /// <summary>
         /// Command line mode
@@ -81,7 +81,7 @@ namespace ixteVo
                 {
                     case Mode.ON_OFF:
 
-                        result = usb.SetOutput(rfOut, ref is_Ok);
+                        result = usb.SetOutput(rfOut, out is_Ok);
                         if (!is_Ok)
                         {
                             return -21;
@@ -93,7 +93,7 @@ namespace ixteVo
                         break;
 
                     case Mode.SOFT:
-                        result = usb.SetOutput(rfOut, ref is_Ok);
+                        result = usb.SetOutput(rfOut, out is_Ok);
                         if (!is_Ok)
                         {
                             return -21;
@@ -103,7 +103,7 @@ namespace ixteVo
                             return -21;
                         }
                         // 周波数設定
-                        result = usb.SetFrequency((double)freq, ref is_Ok);
+                        result = usb.SetFrequency((double)freq, out is_Ok);
                         if (!is_Ok)
                         {
                             return -17;
@@ -119,7 +119,7 @@ namespace ixteVo
                             return -17;
                         }
                         // パワー設定
-                        result = usb.SetPower((double)power, ref is_Ok);
+                        result = usb.SetPower((double)power, out is_Ok);
                         if (!is_Ok)
                         {
                             return -18;
@@ -142,7 +142,7 @@ namespace ixteVo
                 switch (mode)
                 {
                     case Mode.ON_OFF:
-                        result = usb.SetOutput(rfOut, ref is_Ok);
+                        result = usb.SetOutput(rfOut, out is_Ok);
                         if (!is_Ok)
                         {
                             return -21;
@@ -154,7 +154,7 @@ namespace ixteVo
                         break;
 
                     case Mode.SOFT:
-                        result = usb.SetFrequency(100000000, ref is_Ok);   // 周波数
+                        result = usb.SetFrequency(100000000, out is_Ok);   // 周波数
                         if (!is_Ok)
                         {
                             return -17;
@@ -204,7 +204,7 @@ namespace ixteVo
                 }
             }
 
-            result = usb.SetRef(refSelect, ref is_Ok);
+            result = usb.SetRef(refSelect, out is_Ok);
             if (!is_Ok)
             {
                 return -20;
