@@ -22,7 +22,6 @@ namespace ixteVo.Forms
 			// systemClose
 			// 
 			this.systemClose.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-			this.systemClose.Location = new System.Drawing.Point(this.ClientSize.Width - 20, 5);
 			this.systemClose.Name = "systemClose";
 			this.systemClose.Click += new System.EventHandler(this.systemClose_Click);
 			// 
