@@ -18,6 +18,22 @@ namespace ixteVo.Tests
         {
             Assert.Equal(1, Run("2400000000", "-10.5", "true", "true"));
             Assert.Equal("1", Source.Ask("EXREF?"));
+            Source.UnderCommaCulture(() => Assert.Equal(1, Run("2400000000", "-10,5", "true", "true")));
+            Assert.Equal("-10.5", Source.Ask("POWR?"));
+        }
+
+        [Fact]
+        public void SourceErrorGivesMinusSeventeen()
+        {
+            Source.Ask("err 3");
+            try
+            {
+                Assert.Equal(-17, Run("2400000000", "-10", "false", "true"));
+            }
+            finally
+            {
+                Source.Ask("err 0");
+            }
         }
 
         [Fact]

@@ -18,10 +18,10 @@ namespace ixteVo.Tests
         public void UsgDeviceSetsTheSource()
         {
             UsgDevice.viUsbCwSource usb = new UsgDevice.viUsbCwSource(UsgDevice.CWSPN.USG602);
-            bool frequency, power, output, reference;
+            bool frequency, power = false, output, reference;
             Assert.True(usb.Open());
             Assert.Equal("123456789", usb.SetFrequency(123456789, out frequency).Trim());
-            usb.SetPower(-5.5, out power);
+            Source.UnderCommaCulture(() => usb.SetPower(-5.5, out power));
             usb.SetOutput(true, out output);
             usb.SetRef(true, out reference);
             usb.Close();

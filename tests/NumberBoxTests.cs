@@ -15,7 +15,7 @@ namespace ixteVo.Tests
             Assert.Equal("50,000,000", box.Text);
             box.DecimalPlaces = 2;
             box.NumberMin = -10000;
-            box.Number = -1234.5M;
+            Source.UnderCommaCulture(() => box.Number = -1234.5M);
             Assert.Equal("-1,234.50", box.Text);
         }
 
@@ -41,6 +41,8 @@ namespace ixteVo.Tests
             Assert.Equal("123,456,789", box.Text);
             box.Text = "1x3";
             Assert.False(box.ValidateText());
+            box.NumberUp();
+            Assert.Equal(123456789, box.Number);
         }
     }
 }

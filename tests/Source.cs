@@ -1,3 +1,5 @@
+using System;
+using System.Globalization;
 using Usg303;
 using Xunit;
 
@@ -17,6 +19,23 @@ namespace ixteVo.Tests
             usb.Close();
             Assert.True(answered);
             return answer.Trim();
+        }
+
+        /// <summary>
+        /// Runs a step under a culture whose decimal separator is a comma.
+        /// </summary>
+        public static void UnderCommaCulture(Action step)
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                step();
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
     }
 }

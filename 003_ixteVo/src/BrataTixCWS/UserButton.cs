@@ -81,6 +81,7 @@ namespace ixteVo.Forms
             bg = bgc.Allocate(e.Graphics, new Rectangle(0, 0, this.ClientSize.Width, this.ClientSize.Height));
             OnDraw(bg.Graphics);//在内存DC上绘图
             bg.Render(e.Graphics);//将内存映像绘制到屏幕上
+            bg.Dispose();
         }
 	}
 }

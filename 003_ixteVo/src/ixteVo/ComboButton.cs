@@ -259,6 +259,7 @@ namespace ixteVo
 			this.bg = this.bgc.Allocate(pevent.Graphics, new Rectangle(0, 0, this.ClientSize.Width, ClientSize.Height));
 			this.OnDraw(this.bg.Graphics);
 			this.bg.Render(pevent.Graphics);
+			this.bg.Dispose();
 		}       
 		#endregion
     }

@@ -37,7 +37,13 @@ namespace ixteVo
         {
             get
             {
-                this.GetNumber();
+                try
+                {
+                    this.GetNumber();
+                }
+                catch
+                {
+                }
                 return this.number;
             }
             set
@@ -171,7 +177,7 @@ namespace ixteVo
                 num++;
             }
             string text = this.Text.Trim(new char[] { ',' });
-            this.number = Convert.ToDecimal(text);
+            this.number = Convert.ToDecimal(text, System.Globalization.CultureInfo.InvariantCulture);
             return num2;
         }
 
@@ -194,7 +200,7 @@ namespace ixteVo
             {
                 this.number = this.NumberMax;
             }
-            string text = this.number.ToString("F" + this.DecimalPlaces.ToString());
+            string text = this.number.ToString("F" + this.DecimalPlaces.ToString(), System.Globalization.CultureInfo.InvariantCulture);
             int num = text.Length;
             if (this.DecimalPlaces > 0)
             {
@@ -216,7 +222,15 @@ namespace ixteVo
         }
         public void NumberDown()
         {
-            int num = this.GetNumber();
+            int num;
+            try
+            {
+                num = this.GetNumber();
+            }
+            catch
+            {
+                return;
+            }
             decimal d = (decimal)Math.Pow(10.0, (double)(this.Text.Length - this.SelectionStart - num - this.DecimalPlaces));
             this.number -= ((this.Interval > d) ? this.Interval : d);
             this.UpdateText();
@@ -227,7 +241,15 @@ namespace ixteVo
         }
         public void NumberUp()
         {
-            int num = this.GetNumber();
+            int num;
+            try
+            {
+                num = this.GetNumber();
+            }
+            catch
+            {
+                return;
+            }
             decimal d = (decimal)Math.Pow(10.0, (double)(this.Text.Length - this.SelectionStart - num - this.DecimalPlaces));
             this.number += ((this.Interval > d) ? this.Interval : d);
             this.UpdateText();

@@ -282,7 +282,7 @@ namespace Usg303
         public string SetPower(double pwr, out bool success)
         {
             success = false;
-            string parameter = pwr.ToString();
+            string parameter = pwr.ToString(System.Globalization.CultureInfo.InvariantCulture);
             string returndata = String.Empty;
             try
             {

@@ -244,7 +244,7 @@ namespace UsgDevice
         }
         public string SetPower(double pwr,out bool success) {
             success = false;
-            string cmd = pwr.ToString();
+            string cmd = pwr.ToString(System.Globalization.CultureInfo.InvariantCulture);
             string readback = string.Empty;
             try
             {

@@ -113,7 +113,7 @@ namespace ixteVo
                             return -17;
                         }
                         result = usb.Write("err?", out is_Ok);
-                        errCode = Convert.ToInt32(errCode);
+                        errCode = Convert.ToInt32(result);
                         if (errCode != 0)
                         {
                             return -17;
@@ -124,12 +124,12 @@ namespace ixteVo
                         {
                             return -18;
                         }
-                        if (Convert.ToSingle(result) != power)
+                        if (Convert.ToSingle(result, System.Globalization.CultureInfo.InvariantCulture) != power)
                         {
                             return -18;
                         }
                         result = usb.Write("err?", out is_Ok);
-                        errCode = Convert.ToInt32(errCode);
+                        errCode = Convert.ToInt32(result);
                         if (errCode != 0)
                         {
                             return -18;
@@ -164,7 +164,7 @@ namespace ixteVo
                             return -17;
                         }
                         result = usb.Write("err?", out is_Ok);
-                        errCode = Convert.ToInt32(errCode);
+                        errCode = Convert.ToInt32(result);
                         if (errCode != 0)
                         {
                             return -17;
