@@ -91,9 +91,7 @@ namespace ixteVo
 
         protected void NumberBox_KeyDown(object sender, KeyEventArgs e)
         {
-            Keys b = e.KeyCode;
-
-            switch (b)
+            switch (e.KeyCode)
             {
                 case Keys.Up:
                     
@@ -166,19 +164,19 @@ namespace ixteVo
         }
         private int GetNumber()
         {
-            int num = this.SelectionStart;
-            int num2 = 0;
-            while (num < this.Text.Length)
+            int position = this.SelectionStart;
+            int separators = 0;
+            while (position < this.Text.Length)
             {
-                if (this.Text[num] < '0' || this.Text[num] > '9')
+                if (this.Text[position] < '0' || this.Text[position] > '9')
                 {
-                    num2++;
+                    separators++;
                 }
-                num++;
+                position++;
             }
             string text = this.Text.Trim(new char[] { ',' });
             this.number = Convert.ToDecimal(text, System.Globalization.CultureInfo.InvariantCulture);
-            return num2;
+            return separators;
         }
 
         public decimal NumberMin
@@ -201,15 +199,15 @@ namespace ixteVo
                 this.number = this.NumberMax;
             }
             string text = this.number.ToString("F" + this.DecimalPlaces.ToString(), System.Globalization.CultureInfo.InvariantCulture);
-            int num = text.Length;
+            int integerEnd = text.Length;
             if (this.DecimalPlaces > 0)
             {
-                num = text.Length - this.DecimalPlaces - 1;
+                integerEnd = text.Length - this.DecimalPlaces - 1;
             }
-            while (num > 3)
+            while (integerEnd > 3)
             {
-                num -= 3;
-                text = text.Insert(num, ",");
+                integerEnd -= 3;
+                text = text.Insert(integerEnd, ",");
             }
             int length = this.Text.Length - this.SelectionStart;
             this.Text = text;
@@ -222,17 +220,17 @@ namespace ixteVo
         }
         public void NumberDown()
         {
-            int num;
+            int separators;
             try
             {
-                num = this.GetNumber();
+                separators = this.GetNumber();
             }
             catch
             {
                 return;
             }
-            decimal d = (decimal)Math.Pow(10.0, (double)(this.Text.Length - this.SelectionStart - num - this.DecimalPlaces));
-            this.number -= ((this.Interval > d) ? this.Interval : d);
+            decimal step = (decimal)Math.Pow(10.0, this.Text.Length - this.SelectionStart - separators - this.DecimalPlaces);
+            this.number -= ((this.Interval > step) ? this.Interval : step);
             this.UpdateText();
             if (this.NumberChanged != null)
             {
@@ -241,17 +239,17 @@ namespace ixteVo
         }
         public void NumberUp()
         {
-            int num;
+            int separators;
             try
             {
-                num = this.GetNumber();
+                separators = this.GetNumber();
             }
             catch
             {
                 return;
             }
-            decimal d = (decimal)Math.Pow(10.0, (double)(this.Text.Length - this.SelectionStart - num - this.DecimalPlaces));
-            this.number += ((this.Interval > d) ? this.Interval : d);
+            decimal step = (decimal)Math.Pow(10.0, this.Text.Length - this.SelectionStart - separators - this.DecimalPlaces);
+            this.number += ((this.Interval > step) ? this.Interval : step);
             this.UpdateText();
             if (this.NumberChanged != null)
             {
