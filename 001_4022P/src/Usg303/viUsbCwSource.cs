@@ -131,7 +131,7 @@ namespace Usg303
             }
         }
         
-        public String Write(string cmd, string parm,out bool sucess)
+        public String Write(string cmd, string parm,out bool success)
         {
 
             try
@@ -150,17 +150,17 @@ namespace Usg303
                         break;
                     }
                 }
-                sucess = (t >= MaxTrial) ? (false) : (true);
+                success = t < MaxTrial;
                 return readback;
             }
             catch (System.Exception ex)
             {
                 MessageBox.Show(ex.ToString(), "Fail To Write Usb Port", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                sucess = false;
+                success = false;
                 return readback;
             }
         }
-        public String Write(string cmd,out bool sucess)
+        public String Write(string cmd,out bool success)
         {
             try
             {
@@ -178,13 +178,13 @@ namespace Usg303
                         break;
                     }
                 }
-                sucess = (t >= MaxTrial) ? (false) : (true);
+                success = t < MaxTrial;
                 return readback;
             }
             catch (System.Exception ex)
             {
                 MessageBox.Show(ex.ToString(), "Fail To Write Usb Port", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                sucess = false;
+                success = false;
                 return readback;
             }
         }

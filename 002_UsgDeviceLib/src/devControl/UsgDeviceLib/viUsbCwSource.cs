@@ -61,9 +61,8 @@ namespace UsgDevice
                 for (int i = 0; i < activeSources.Count;i++)
                 {
                     serPort.PortName = activeSources[0];
-                    if (serPort.IsOpen)
-                    { }
-                    else return true;
+                    if (!serPort.IsOpen)
+                        return true;
                 }
                 return false;
             }
@@ -107,7 +106,7 @@ namespace UsgDevice
                 return false;
             }
         }
-        public string Write(string cmd, string parm,out bool sucess)
+        public string Write(string cmd, string parm,out bool success)
         {
             try
             {
@@ -128,7 +127,7 @@ namespace UsgDevice
                         }
                     }
                 }
-                sucess= i>=MaxTrial?false:true;
+                success = i < MaxTrial;
                 return readback;
             }
             catch (Exception ex)
@@ -137,11 +136,11 @@ namespace UsgDevice
                         "Fail To Write Usb Port",
                         MessageBoxButtons.OK,
                         MessageBoxIcon.Error);
-                 sucess=false;
+                 success=false;
                  return readback;
             }
         }
-        public string Write(string cmd, out bool sucess)
+        public string Write(string cmd, out bool success)
         {
             try
             {
@@ -159,7 +158,7 @@ namespace UsgDevice
                         break;
                     }
                 }
-                sucess = i >= MaxTrial ? false : true;
+                success = i < MaxTrial;
                 return readback;
             }
             catch (Exception ex)
@@ -168,7 +167,7 @@ namespace UsgDevice
                        "Fail To Write Usb Port",
                        MessageBoxButtons.OK,
                        MessageBoxIcon.Error);
-                sucess = false;
+                success = false;
                 return readback;
             }
         }
@@ -189,31 +188,31 @@ namespace UsgDevice
         public bool CheckPort(string portname)
         {
             bool result = false;
-            string[] YourSubkeyPaths;
-            RegistryKey rkLocalMachine;
-            int MyTestPosBegin = 0;
-            int MyTestPosEnd = 0;
+            string[] serialNumbers;
+            RegistryKey regkey;
+            int left = 0;
+            int right = 0;
 
-            string VID_09b3 = "VID_" + VID + "&PID_" + PID;
+            string realPID = "VID_" + VID + "&PID_" + PID;
 
             try
             {
-                rkLocalMachine = Registry.LocalMachine.OpenSubKey("SYSTEM\\CurrentControlSet\\Enum\\USB\\" + VID_09b3);
-                if (rkLocalMachine == null)
+                regkey = Registry.LocalMachine.OpenSubKey("SYSTEM\\CurrentControlSet\\Enum\\USB\\" + realPID);
+                if (regkey == null)
                 {
                     return false;
                 }
 
-                YourSubkeyPaths = rkLocalMachine.GetSubKeyNames();
+                serialNumbers = regkey.GetSubKeyNames();
 
-                foreach (string YourSubkeyPath in YourSubkeyPaths)
+                foreach (string serialNumber in serialNumbers)
                 {
-                    rkLocalMachine = Registry.LocalMachine.OpenSubKey("SYSTEM\\CurrentControlSet\\Enum\\USB\\" + VID_09b3);
-                    rkLocalMachine = rkLocalMachine.OpenSubKey(YourSubkeyPath);
-                    string FriendlyName = rkLocalMachine.GetValue("FriendlyName").ToString();
-                    MyTestPosBegin = FriendlyName.LastIndexOf('(') + 1;
-                    MyTestPosEnd = FriendlyName.LastIndexOf(')');
-                    if (FriendlyName.Substring(MyTestPosBegin, MyTestPosEnd - MyTestPosBegin) == portname)
+                    regkey = Registry.LocalMachine.OpenSubKey("SYSTEM\\CurrentControlSet\\Enum\\USB\\" + realPID);
+                    regkey = regkey.OpenSubKey(serialNumber);
+                    string friendlyName = regkey.GetValue("FriendlyName").ToString();
+                    left = friendlyName.LastIndexOf('(') + 1;
+                    right = friendlyName.LastIndexOf(')');
+                    if (friendlyName.Substring(left, right - left) == portname)
                     {
                         result = true;
                     }
@@ -226,12 +225,12 @@ namespace UsgDevice
         }
 
         public string SetFrequency(double freq,out bool success) {
-            string cmd = freq.ToString();
+            string parameter = freq.ToString();
             string readback = string.Empty;
             success = false;
             try
             {
-                readback = Write("FREQ ", cmd, out success);
+                readback = Write("FREQ ", parameter, out success);
             }
             catch (Exception ex)
             {
@@ -244,11 +243,11 @@ namespace UsgDevice
         }
         public string SetPower(double pwr,out bool success) {
             success = false;
-            string cmd = pwr.ToString(System.Globalization.CultureInfo.InvariantCulture);
+            string parameter = pwr.ToString(System.Globalization.CultureInfo.InvariantCulture);
             string readback = string.Empty;
             try
             {
-                readback = Write("POWR ", cmd, out success);
+                readback = Write("POWR ", parameter, out success);
             }
             catch (Exception ex)
             {
@@ -261,13 +260,13 @@ namespace UsgDevice
         }
         public string SetOutput(bool on_off,out bool success) {
             success = false;
-            string cmd = string.Empty;
+            string parameter = string.Empty;
             string readback = string.Empty;
             try
             {
-                if (on_off) cmd = "1";
-                else cmd = "0";
-                readback = Write("OUTP ", cmd, out success);
+                if (on_off) parameter = "1";
+                else parameter = "0";
+                readback = Write("OUTP ", parameter, out success);
                 if(!success)
                     MessageBox.Show("Fail To Set Output","USG402B",MessageBoxButtons.OK,MessageBoxIcon.Warning);
             }
@@ -285,13 +284,13 @@ namespace UsgDevice
         public string SetRef(bool exref, out bool success)
         {
             success = false;
-            string cmd = string.Empty;
+            string parameter = string.Empty;
             string readback = string.Empty;
             try
             {
-                if (exref) cmd = "1";
-                else cmd = "0";
-                readback = Write("REFE ", cmd, out success);
+                if (exref) parameter = "1";
+                else parameter = "0";
+                readback = Write("REFE ", parameter, out success);
                 if (!success)
                     MessageBox.Show("Fail To Set Output", "USG402B", MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
