@@ -34,7 +34,7 @@ namespace ixteVo
                 return -1;
             }
 
-            float power = (float)0.0;
+            float power = 0f;
             try // パワー
             {
                 power = Convert.ToSingle(cmds[1]);
@@ -103,7 +103,7 @@ namespace ixteVo
                             return -21;
                         }
                         // 周波数設定
-                        result = usb.SetFrequency((double)freq, out is_Ok);
+                        result = usb.SetFrequency(freq, out is_Ok);
                         if (!is_Ok)
                         {
                             return -17;
@@ -119,7 +119,7 @@ namespace ixteVo
                             return -17;
                         }
                         // パワー設定
-                        result = usb.SetPower((double)power, out is_Ok);
+                        result = usb.SetPower(power, out is_Ok);
                         if (!is_Ok)
                         {
                             return -18;

@@ -28,14 +28,14 @@ namespace ixteVo
 
             this.comPorts.Items.Clear();
 
-			var terminologies = usb.GetActivePorts();
+			var ports = usb.GetActivePorts();
 			
-			foreach(var term in terminologies )
+			foreach(var port in ports )
 			{
-                this.comPorts.Items.Add(term);
+                this.comPorts.Items.Add(port);
 			}
 
-            if (terminologies.Count > 0)
+            if (ports.Count > 0)
             {
                 this.comPorts.SelectedIndex = 0;
             }
@@ -178,7 +178,7 @@ namespace ixteVo
 
 		void bApply_Click(object sender, System.EventArgs e)
 		{
-			bool errcall = false;
+			bool success = false;
 			usb.PortName = this.comPorts.Text;
 			usb.Open();
 			string value=string.Empty;
@@ -190,9 +190,9 @@ namespace ixteVo
 				value = "0";
 			}
 			
-			usb.Write("EXREF ",value, out errcall);
+			usb.Write("EXREF ",value, out success);
 			
-			if(errcall == false )
+			if(success == false )
 			{
 				MessageBox.Show("Fail To Select Reference" , "USG402B"  , MessageBoxButtons.OK , MessageBoxIcon.Warning ); 
 			}
@@ -205,10 +205,10 @@ namespace ixteVo
 		
 		void bIdentify_Click(object sender, System.EventArgs e)
 		{
-			bool errcall=false;
+			bool success=false;
 			usb.PortName = this.comPorts.Text;
 			usb.Open();		
-			usb.Write("FLASH?", out errcall);
+			usb.Write("FLASH?", out success);
 			usb.Close();
 		}
 

@@ -23,8 +23,8 @@ namespace ixteVo
             }
             else
             {                
-                CmdLine c_args = new CmdLine();
-                rv = c_args.AutoRun(args);                
+                CmdLine cmdLine = new CmdLine();
+                rv = cmdLine.AutoRun(args);                
             }            
             return rv;
 		}

@@ -26,18 +26,18 @@ namespace ixteVo.Forms
 			this.ForeColor = Color.Wheat;
 			rect = this.ClientRectangle;
 			rect.Inflate(-1, -1);
-			this.MouseHover += new EventHandler(SystemClose_MouseHover);
-			this.MouseLeave += new EventHandler(SystemClose_MouseLeave);
+			this.MouseHover += new EventHandler(UserButton_MouseHover);
+			this.MouseLeave += new EventHandler(UserButton_MouseLeave);
 			this.SizeChanged += new EventHandler(UserButton_SizeChanged);
 		}
 		
 		private bool ShowOuter = false;
-		public virtual void SystemClose_MouseHover(object sender, EventArgs e)
+		public virtual void UserButton_MouseHover(object sender, EventArgs e)
 		{
 			ShowOuter = true;
 			this.Refresh();
 		}
-		public virtual void SystemClose_MouseLeave(object sender, EventArgs e)
+		public virtual void UserButton_MouseLeave(object sender, EventArgs e)
 		{
 			ShowOuter = false;
 			this.Refresh();
